@@ -1,0 +1,14 @@
+using Dalvovo.Services.Pools;
+using Dalvovo.Utils;
+using UnityEngine.AI;
+using VContainer;
+
+namespace Dalvovo.Services.Simulation
+{
+    /// <summary>
+    /// Has no members yet; it exists only to be bound to ISimulationService.
+    /// </summary>
+    public class SimulationService : ISimulationService
+    {
+    }
+}

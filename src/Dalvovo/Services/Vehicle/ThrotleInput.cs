@@ -1,0 +1,29 @@
+using Rewired;
+using UnityEngine;
+
+namespace Dalvovo.Services.Vehicle
+{
+    /// <summary>
+    /// Sends the throttle axis to the throttle component every physics step.
+    /// </summary>
+    [System.Serializable]
+    public class ThrotleInput : VehicleComponentInput<IVehicleThrottle>
+    {
+        [ActionIdProperty(typeof(RewiredActions))] public int throtleAxis = 2;
+
+        public override void InjectDependencies(IConfigurableVehicle vehicle, IInputService inputservice)
+        {
+            base.InjectDependencies(vehicle, inputservice);
+        }
+
+        public override void Init()
+        {
+            base.Init();
+        }
+
+        public override void FixedUpdate()
+        {
+            component.SetInput(_inputService.GetAxis(throtleAxis));
+        }
+    }
+}

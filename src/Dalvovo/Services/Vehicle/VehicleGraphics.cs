@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dalvovo.Services.Vehicle
+{
+    public class VehicleGraphics : MonoBehaviour, IVehicleGraphics
+    {
+        public void Init()
+        {
+        }
+    }
+}

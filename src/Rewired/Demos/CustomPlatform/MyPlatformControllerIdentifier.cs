@@ -1,0 +1,14 @@
+using Rewired;
+using Rewired.Data.Mapping;
+
+namespace Rewired.Demos.CustomPlatform
+{
+    /// <summary>
+    /// A controller is identified by its USB vendor and product id pair.
+    /// </summary>
+    public struct MyPlatformControllerIdentifier
+    {
+        public ushort vendorId;
+        public ushort productId;
+    }
+}

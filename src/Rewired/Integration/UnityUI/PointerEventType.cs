@@ -1,0 +1,11 @@
+namespace Rewired.Integration.UnityUI
+{
+    /// <summary>
+    /// Tells mouse-driven pointer events apart from touch ones.
+    /// </summary>
+    public enum PointerEventType
+    {
+        Mouse,
+        Touch,
+    }
+}
