@@ -1,5 +1,4 @@
 using System.Net.Sockets;
-using Unity.Collections;
 using Unity.Netcode;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Rewired.Utils;
 using Dalvovo.Services;
 using UnityEngine;
 
@@ -8,7 +7,7 @@ using UnityEngine;
 public interface IMapper
 {
     void Initilize(IInputService inputServices);
-    void Initilize(InputService.RewireInputSystem rewireInputSystem);
+    void Initilize(Dalvovo.Services.InputService.RewireInputSystem rewireInputSystem);
     void MapCheck();
 
 }

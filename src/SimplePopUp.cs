@@ -40,7 +40,7 @@ public class SimplePopUp : MonoBehaviour
                 if (_data.acceptButtonSignal != null)
                     accept.GetComponent<Button>().onClick.AddListener(() => _data.acceptButtonSignal());
                 else
-                    OnClose();
+                    accept.GetComponent<Button>().onClick.AddListener(OnClose);
                 break;
 
             case BUTTON_FLAGS.CANCEL:
@@ -50,12 +50,12 @@ public class SimplePopUp : MonoBehaviour
                 if (_data.acceptButtonSignal != null)
                     accept.GetComponent<Button>().onClick.AddListener(() => _data.acceptButtonSignal());
                 else
-                    OnClose();
+                    accept.GetComponent<Button>().onClick.AddListener(OnClose);
 
                 if (_data.cancelButtonSignal != null)
                     cancel.GetComponent<Button>().onClick.AddListener(() => _data.cancelButtonSignal());
                 else
-                    OnClose();
+                    cancel.GetComponent<Button>().onClick.AddListener(OnClose);
                 break;
         }
 

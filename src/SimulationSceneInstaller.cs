@@ -1,6 +1,7 @@
 using Dalvovo;
 using Dalvovo.Orchestrator.Plugins;
 using Dalvovo.Services;
+using Dalvovo.Services.Vehicle;
 using UnityEngine;
 using VContainer;
 using VContainer.Unity;

@@ -116,6 +116,9 @@ namespace Dalvovo
 
         private void OnServicesInitialized() 
         {
+            Debug.Log($"{_logTag} ---- Scene loaded ---- ");
+            IsReady = true;
+            OnLoadComplete?.Invoke();
         }
 
        

@@ -23,8 +23,8 @@ namespace Dalvovo.PackageWrappers
         }        
 
         /// <summary>
-        /// Ends the action only if the orchestrator is already ready. Otherwise EndAction is not
-        /// called and the task keeps running.
+        /// Ends the action at once if the orchestrator is already ready, otherwise when it raises
+        /// OnLoadComplete.
         /// </summary>
         protected override void OnExecute()
         {
@@ -33,6 +33,10 @@ namespace Dalvovo.PackageWrappers
             {
                 OrchestratorOnLoadComplete();                
             }            
+            else
+            {
+                _orchestrator.OnLoadComplete += OrchestratorOnLoadComplete;
+            }
         }
 
         private void OrchestratorOnLoadComplete()
@@ -41,6 +45,9 @@ namespace Dalvovo.PackageWrappers
             EndAction();
         }        
 
-        protected override void OnStop() {}
+        protected override void OnStop()
+        {
+            _orchestrator.OnLoadComplete -= OrchestratorOnLoadComplete;
+        }
     }
 }

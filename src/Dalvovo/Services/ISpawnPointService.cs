@@ -8,10 +8,10 @@ namespace Dalvovo.Services
   /// </summary>
   public enum SpawnPointType
   {
-    BASE,
-    ARTICULATED,
-    LONG,
-    INSTRUCTOR,
+    PLAYER_PARKING,
+    REPOSITION_ROAD,
+    REPOSITION_RAILROAD,
+    INSTRUCTOR_PARKING,
   }
 
 

@@ -43,6 +43,7 @@ namespace Dalvovo.Services.Network
         public void GlobalInitialization()
         {
             NetworkConnectionMode();
+            SetUnityTransportInfo();
            
             StartDiscovery();
             StartNetwork();

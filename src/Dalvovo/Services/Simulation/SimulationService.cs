@@ -1,6 +1,4 @@
-using Dalvovo.Services.Pools;
 using Dalvovo.Utils;
-using UnityEngine.AI;
 using VContainer;
 
 namespace Dalvovo.Services.Simulation

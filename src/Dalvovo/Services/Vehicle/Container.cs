@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Dalvovo.Services.Vehicle
 {
     [Serializable]
-    public class Container : IContainer
+    public class Container : IContainer, IEnumerable<IVehicleComponent>
     {
         [SerializeField] private List<IVehicleComponent> list;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dalvovo.Services.Pools;
 using UnityEngine;
 
 namespace Dalvovo.Services.Vehicle

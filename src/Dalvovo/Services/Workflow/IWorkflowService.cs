@@ -1,4 +1,3 @@
-using Dalvovo.Core;
 using System;
 
 namespace Dalvovo.Services.Workflow

@@ -1,5 +1,4 @@
 using Rewired;
-using Rewired.Data.Mapping;
 
 namespace Rewired.Demos.CustomPlatform
 {

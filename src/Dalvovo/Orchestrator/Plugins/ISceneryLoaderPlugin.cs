@@ -1,0 +1,9 @@
+namespace Dalvovo.Orchestrator.Plugins
+{
+    /// <summary>
+    /// Plugin that loads the scenes of the configured scenery.
+    /// </summary>
+    public interface ISceneryLoaderPlugin : IOrchestratorPlugin
+    {
+    }
+}
