@@ -34,5 +34,17 @@ namespace Dalvovo.Tests
             Assert.True(Engine.RunUntil(() => application.Orchestrator.IsReady, 10));
             return application;
         }
+
+        /// <summary>
+        /// The application, then the simulation scene as the start builds it, run until the scene
+        /// orchestrator is ready.
+        /// </summary>
+        protected static ApplicationScene StartSimulation()
+        {
+            var application = StartApplication();
+            var simulation = Scenes.BuildSimulationScene(application);
+            Assert.True(Engine.RunUntil(() => simulation.Orchestrator.IsReady, 10));
+            return application;
+        }
     }
 }
