@@ -16,7 +16,7 @@ namespace Dalvovo.Tests
     public class ErrorsAndGuiTests : EngineTest
     {
         [Fact]
-        public void RaiseError_ShowsTheDescriptorsPopUpThroughTheGuiService_AndNoneForAHiddenOne()
+        public void Raise_error_shows_the_descriptors_pop_up_through_the_gui_service_and_none_for_a_hidden_one()
         {
             var application = StartApplication();
             var errors = application.Scope.Container.Resolve<IErrorHandler>();
@@ -30,7 +30,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ShowProgressBar_ShowsEachChunkInTurn_AndGoesAfterTheLast()
+        public void Show_progress_bar_shows_each_chunk_in_turn_and_goes_after_the_last()
         {
             StartApplication();
 
@@ -54,7 +54,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ErrorManager_ShowsThePopUpAsTheHandlerDoes_AndWritesTheErrorToTheConsole()
+        public void Error_manager_shows_the_pop_up_as_the_handler_does_and_writes_the_error_to_the_console()
         {
             StartApplication();
             var manager = new ErrorManager();
@@ -79,7 +79,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ButtonFlags_ShowTheirButtons_AndClicksCallTheGivenCallbacks()
+        public void Button_flags_show_their_buttons_and_clicks_call_the_given_callbacks()
         {
             StartApplication();
             var cases = new[]
@@ -104,7 +104,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void WithoutCallback_AButtonClosesThePopUpWhenClicked_NotBefore()
+        public void Without_callback_a_button_closes_the_pop_up_when_clicked_not_before()
         {
             StartApplication();
             var cases = new[]
@@ -129,7 +129,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void AutoClosingPopUp_ClosesAfterItsSecondsOfGameTime()
+        public void Auto_closing_pop_up_closes_after_its_seconds_of_game_time()
         {
             var application = StartApplication();
             var errors = application.Scope.Container.Resolve<IErrorHandler>();
@@ -143,7 +143,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ReturnMessageEntry_GivesACopyWithTheCallersText_AndLeavesTheCachedEntryUnchanged()
+        public void Return_message_entry_gives_a_copy_with_the_callers_text_and_leaves_the_cached_entry_unchanged()
         {
             var resolver = new ErrorResolver();
 
@@ -157,7 +157,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void UnknownCode_GivesAShownFallback_WithAcceptAndAutoCloseAfterFiveSeconds()
+        public void Unknown_code_gives_a_shown_fallback_with_accept_and_auto_close_after_five_seconds()
         {
             var resolver = new ErrorResolver();
 

@@ -31,7 +31,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void HostStartsAsSessionInfoSaysAndAListedClientConnectsThroughDiscovery()
+        public void Host_starts_as_session_info_says_and_a_listed_client_connects_through_discovery()
         {
             var network = (NetworkService)StartApplication().Scope.Container.Resolve<INetworkService>();
             var discovery = network.GetComponent<SimNetworkDiscovery>();
@@ -59,7 +59,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ApprovalRefusesUnlistedIdsAndShortPayloadsButApprovesEveryoneWhenNoneAreListed()
+        public void Approval_refuses_unlisted_ids_and_short_payloads_but_approves_everyone_when_none_are_listed()
         {
             var network = (NetworkService)StartApplication().Scope.Container.Resolve<INetworkService>();
 
@@ -84,7 +84,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void DiscoveryReportsTheHostKeepsItWhileItAnswersAndDropsItOnceSilent()
+        public void Discovery_reports_the_host_keeps_it_while_it_answers_and_drops_it_once_silent()
         {
             var application = StartApplication();
             var hostDiscovery = ((NetworkService)application.Scope.Container.Resolve<INetworkService>()).GetComponent<SimNetworkDiscovery>();
@@ -118,7 +118,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void DiscoveryResponseSendsPortNameAndStateInThatOrderButNotItsTimeStamp()
+        public void Discovery_response_sends_port_name_and_state_in_that_order_but_not_its_time_stamp()
         {
             var sent = new DiscoveryResponseData { Port = 7790, ServerName = "sim-ä", WorkflowState = 6, LastTimeStamp = 42 };
             var bytes = NetworkSerialization.Serialize(sent);
@@ -139,7 +139,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void PlayersAndAvatarsAreCollectedWhileSpawnedAndOnlyOwnedAvatarsKeepCameraAndListener()
+        public void Players_and_avatars_are_collected_while_spawned_and_only_owned_avatars_keep_camera_and_listener()
         {
             var hostGo = new GameObject("Host");
             hostGo.AddComponent<UnityTransport>().SetConnectionData("127.0.0.1", 7791);
@@ -169,7 +169,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void AvatarRegistryGivesIndexedAndRandomAvatarsAndNullWhenItHasNone()
+        public void Avatar_registry_gives_indexed_and_random_avatars_and_null_when_it_has_none()
         {
             var registry = ScriptableObject.CreateInstance<AvatarRegistry>();
             Scenes.Set(registry, "m_Avatars", null);
