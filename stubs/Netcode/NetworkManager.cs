@@ -103,17 +103,8 @@ namespace Unity.Netcode
 
         public bool StartHost()
         {
-            if (IsListening)
-            {
-                Debug.LogError("NetworkManager: already running; call Shutdown first.");
-                return false;
-            }
-            var transport = Transport();
-            if (transport == null)
-            {
-                Debug.LogError("NetworkManager: no UnityTransport in NetworkConfig.NetworkTransport or on the GameObject.");
-                return false;
-            }
+            var transport = TransportToStart();
+            if (transport == null) return false;
             var port = transport.ConnectionData.Port;
             try
             {
@@ -148,17 +139,8 @@ namespace Unity.Netcode
         /// </summary>
         public bool StartClient()
         {
-            if (IsListening)
-            {
-                Debug.LogError("NetworkManager: already running; call Shutdown first.");
-                return false;
-            }
-            var transport = Transport();
-            if (transport == null)
-            {
-                Debug.LogError("NetworkManager: no UnityTransport in NetworkConfig.NetworkTransport or on the GameObject.");
-                return false;
-            }
+            var transport = TransportToStart();
+            if (transport == null) return false;
             var address = transport.ConnectionData.Address;
             var port = transport.ConnectionData.Port;
             ConnectionRefused = false;
@@ -230,6 +212,22 @@ namespace Unity.Netcode
                 if (manager != null && manager.IsServer) return manager;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The transport to start with, or null (logged) while running or when there is none.
+        /// </summary>
+        private UnityTransport TransportToStart()
+        {
+            if (IsListening)
+            {
+                Debug.LogError("NetworkManager: already running; call Shutdown first.");
+                return null;
+            }
+            var transport = Transport();
+            if (transport == null)
+                Debug.LogError("NetworkManager: no UnityTransport in NetworkConfig.NetworkTransport or on the GameObject.");
+            return transport;
         }
 
         private UnityTransport Transport()
