@@ -19,11 +19,8 @@ namespace Unity.Netcode
     {
         bool IsReader { get; }
         bool IsWriter { get; }
-        void SerializeValue(ref bool value);
         void SerializeValue(ref ushort value);
         void SerializeValue(ref int value);
-        void SerializeValue(ref ulong value);
-        void SerializeValue(ref float value);
         void SerializeValue(ref string value);
     }
 
@@ -41,11 +38,8 @@ namespace Unity.Netcode
 
         public TReaderWriter GetReaderWriter() => _implementation;
 
-        public void SerializeValue(ref bool value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref ushort value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref int value) => _implementation.SerializeValue(ref value);
-        public void SerializeValue(ref ulong value) => _implementation.SerializeValue(ref value);
-        public void SerializeValue(ref float value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref string value) => _implementation.SerializeValue(ref value);
     }
 
@@ -62,8 +56,6 @@ namespace Unity.Netcode
 
         public byte[] ToArray() => _bytes.ToArray();
 
-        public void SerializeValue(ref bool value) => _bytes.Add(value ? (byte)1 : (byte)0);
-
         public void SerializeValue(ref ushort value)
         {
             var span = new byte[2];
@@ -75,20 +67,6 @@ namespace Unity.Netcode
         {
             var span = new byte[4];
             BinaryPrimitives.WriteInt32LittleEndian(span, value);
-            _bytes.AddRange(span);
-        }
-
-        public void SerializeValue(ref ulong value)
-        {
-            var span = new byte[8];
-            BinaryPrimitives.WriteUInt64LittleEndian(span, value);
-            _bytes.AddRange(span);
-        }
-
-        public void SerializeValue(ref float value)
-        {
-            var span = new byte[4];
-            BinaryPrimitives.WriteSingleLittleEndian(span, value);
             _bytes.AddRange(span);
         }
 
@@ -131,15 +109,9 @@ namespace Unity.Netcode
         public bool IsWriter => false;
         public int Remaining => _end - _position;
 
-        public void SerializeValue(ref bool value) => value = Take(1)[0] != 0;
-
         public void SerializeValue(ref ushort value) => value = BinaryPrimitives.ReadUInt16LittleEndian(Take(2));
 
         public void SerializeValue(ref int value) => value = BinaryPrimitives.ReadInt32LittleEndian(Take(4));
-
-        public void SerializeValue(ref ulong value) => value = BinaryPrimitives.ReadUInt64LittleEndian(Take(8));
-
-        public void SerializeValue(ref float value) => value = BinaryPrimitives.ReadSingleLittleEndian(Take(4));
 
         public void SerializeValue(ref string value)
         {
