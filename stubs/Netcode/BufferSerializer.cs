@@ -36,8 +36,6 @@ namespace Unity.Netcode
         public bool IsReader => _implementation.IsReader;
         public bool IsWriter => _implementation.IsWriter;
 
-        public TReaderWriter GetReaderWriter() => _implementation;
-
         public void SerializeValue(ref ushort value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref int value) => _implementation.SerializeValue(ref value);
         public void SerializeValue(ref string value) => _implementation.SerializeValue(ref value);

@@ -17,11 +17,6 @@ namespace Unity.Netcode
 
         public NetworkManager NetworkManager { get; }
 
-        /// <summary>
-        /// The spawned objects by NetworkObjectId.
-        /// </summary>
-        public IReadOnlyDictionary<ulong, NetworkObject> SpawnedObjects => _spawnedObjects;
-
         internal ulong Add(NetworkObject networkObject)
         {
             var id = _nextObjectId++;

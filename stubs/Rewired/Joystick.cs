@@ -46,14 +46,5 @@ namespace Rewired
         {
             return _buttons.TryGetValue(actionId, out bool pressed) && pressed;
         }
-
-        /// <summary>
-        /// Back to rest: every axis 0, every button up.
-        /// </summary>
-        public void ReleaseAll()
-        {
-            _axes.Clear();
-            _buttons.Clear();
-        }
     }
 }

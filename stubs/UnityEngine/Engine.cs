@@ -200,8 +200,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => _seconds = seconds;
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
-
     /// <summary>
     /// A running coroutine; it resumes once a frame after Update, WaitForSeconds on game time.
     /// </summary>

@@ -250,9 +250,5 @@ namespace UnityEngine
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

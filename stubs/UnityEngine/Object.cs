@@ -19,8 +19,6 @@ namespace UnityEngine
             set => _name = value;
         }
 
-        public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-
         /// <summary>
         /// A destroyed object compares equal to null, as in the engine.
         /// </summary>
@@ -108,8 +106,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj, float t) => Destroy(obj);
-
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime => fixedDeltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float unscaledTime => time;
     }
 
     public static class Debug
@@ -40,14 +39,9 @@ namespace UnityEngine
             get => _dataPath ?? AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, '/');
             set => _dataPath = value?.TrimEnd(Path.DirectorySeparatorChar, '/');
         }
-
-        public static bool isPlaying => true;
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {

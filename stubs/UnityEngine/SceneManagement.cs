@@ -39,16 +39,12 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCountInBuildSettings => _buildScenes.Count;
 
-        public static int sceneCount => _loaded.Count + 1;
-
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>
         /// Host-facing: adds a scene to the build settings; build creates what the scene holds.
         /// </summary>
         public static void AddBuildScene(string path, Action build) => _buildScenes.Add((path, build));
-
-        public static Scene GetActiveScene() => _loaded.Count > 0 ? _loaded[0] : NewMainScene();
 
         /// <summary>
         /// Builds the scene's content at once; Single first destroys what the loaded scenes hold, except
@@ -78,12 +74,6 @@ namespace UnityEngine.SceneManagement
             }
             Debug.Log($"Scene [{scene.name}] loaded ({mode})");
             sceneLoaded?.Invoke(scene, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation();
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)

@@ -19,8 +19,6 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         internal IReadOnlyList<Transform> Children => _children;
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.GetEnumerator();
 
         public Transform root => _parent is null ? this : _parent.root;
@@ -65,12 +63,6 @@ namespace UnityEngine
         {
             get => rotation.eulerAngles;
             set => rotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
         }
 
         public Vector3 forward => rotation * Vector3.forward;
