@@ -7,7 +7,7 @@ public struct DiscoveryResponseData : INetworkSerializable
     public ushort Port;
     public string ServerName;
     public ushort WorkflowState;
-    public ushort LastTimeStamp;
+    public float LastTimeStamp;
         
     /// <summary>
     /// Port, ServerName and WorkflowState are written and read in this order, and both sides must

@@ -48,6 +48,9 @@ namespace Dalvovo.Tests
             network.Spawn(instance, go => spawned = go);
             Assert.Same(instance, spawned);
             Assert.True(spawned.GetComponent<NetworkObject>().IsSpawned);
+            var owned = new GameObject("Owned");
+            owned.AddComponent<NetworkObject>();
+            Assert.Equal(5ul, network.SpawnManager.Spawn(5, owned).GetComponent<NetworkObject>().OwnerClientId);
 
             var client = StartClient(2);
             Assert.Equal(NETWORK_MODE.CLIENT, client.NetworkMode);

@@ -80,7 +80,7 @@ namespace Dalvovo.Services
 
         private void OnNetSpawn(GameObject go)
         {
-            _onSpawn.Invoke(go);
+            _onSpawn?.Invoke(go);
         }
 
         private void SpawnPrefab(GameObject prefab)

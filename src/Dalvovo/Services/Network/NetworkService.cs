@@ -98,7 +98,7 @@ namespace Dalvovo.Services.Network
                 Debug.Log("StartNetwork -> Starting HOST node");
                 InitializeHost();
             }
-            else
+            else if (NetworkMode == NETWORK_MODE.CLIENT)
             {
                 Debug.Log("StartNetwork -> Starting CLIENT node");
                 InitializeClient();
@@ -141,7 +141,7 @@ namespace Dalvovo.Services.Network
         private void OnServerStartedCallback()
         {
             _networkSceneManager = new SimNetworkSceneManager(SceneManager);
-            _networkSpawnManager = new SimNetworkSpawnManager(SpawnManager);
+            _networkSpawnManager = new SimNetworkSpawnManager(base.SpawnManager);
         }
 
         private void InstantiateServerConnectionApproval()

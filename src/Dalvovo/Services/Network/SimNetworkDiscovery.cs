@@ -99,7 +99,7 @@ namespace Dalvovo.Services.Network
         protected override void ResponseReceived(IPEndPoint sender, DiscoveryResponseData response)
         {
            
-            response.LastTimeStamp = (ushort)Time.time;
+            response.LastTimeStamp = Time.time;
             discoveredServers[sender.Address] = response;
             OnServerFound.Invoke(sender, response);
         }

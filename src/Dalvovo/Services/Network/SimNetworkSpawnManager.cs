@@ -5,16 +5,16 @@ namespace Dalvovo.Services.Network
 {
     public class SimNetworkSpawnManager
     {
-        private SimNetworkSpawnManager _spawnManager;
+        private NetworkSpawnManager _spawnManager;
 
-        public SimNetworkSpawnManager(SimNetworkSpawnManager spawnManager)
+        public SimNetworkSpawnManager(NetworkSpawnManager spawnManager)
         {
             this._spawnManager = spawnManager;
         }
 
         internal GameObject Spawn(ulong clientId, GameObject prefab)
         {
-            prefab.GetComponent<NetworkObject>().Spawn(destroyWithScene:true);
+            prefab.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, destroyWithScene:true);
             return prefab;
         }
     }
