@@ -25,6 +25,12 @@ namespace Dalvovo.Tests
             Assert.IsType<ThrottleComponent>(vehicle.GetInteriorComponent<IVehicleThrottle>());
             Assert.IsType<BrakesComponent>(vehicle.GetInteriorComponent<IBrakes>());
             Assert.IsType<SteeringWheelComponent>(vehicle.GetInteriorComponent<ISteeringWheel>());
+
+            // The same vehicle assets build a second vehicle.
+            IVehicle second = null;
+            Object.FindObjectOfType<SimulationLifetimeScope>().Container.Resolve<VehicleFactory>().Create(UserVehicles.Visual, built => second = built);
+            Assert.NotNull(second);
+            Assert.Equal(2, Object.FindObjectsOfType<ConfigurableVehicle>().Length);
         }
 
         [Fact]
@@ -59,12 +65,18 @@ namespace Dalvovo.Tests
             var stopped = body.position;
             Engine.RunFrames(10);
             Assert.Equal(stopped, body.position);
+
+            // The input modules run only when the vehicle drives them.
+            Object.FindObjectOfType<ConfigurableVehicle>().enabled = false;
+            wheel.SetAxis(RewiredActions.Throttle, 1f);
+            Engine.RunFrames(1);
+            Assert.Equal(0f, body.GetComponent<VehiclePhysics>().ThrottleValue);
         }
 
         [Fact]
         public void Throttle_blocks_by_holder_and_reads_whole_values()
         {
-            StartSimulation();
+            var wheel = StartSimulation().Joystick;
             var vehicle = Object.FindObjectOfType<ConfigurableVehicle>();
             var throttle = vehicle.GetInteriorComponent<IVehicleThrottle>();
             var holder = new object();
@@ -76,10 +88,14 @@ namespace Dalvovo.Tests
 
             throttle.Block(holder);
             throttle.Block(holder);
+            wheel.SetAxis(RewiredActions.Throttle, 1f);
+            Engine.RunFrames(1);
             Assert.True(throttle.IsBlocked);
             Assert.Equal(0f, vehicle.Physics.ThrottleValue);
             throttle.Unblock(holder);
+            Engine.RunFrames(1);
             Assert.False(throttle.IsBlocked);
+            Assert.Equal(1f, vehicle.Physics.ThrottleValue);
 
             throttle.Block(holder);
             throttle.Block(new object());
@@ -95,8 +111,9 @@ namespace Dalvovo.Tests
             Assert.NotNull(vehicle.GetInteriorComponent<IBrakes>());
 
             var blackList = vehicle.gameObject.AddComponent<BlackList>();
-            Scenes.Set(blackList, "blackList", new[] { typeof(IBrakes) });
             Scenes.Set(vehicle, "blackList", blackList);
+            Assert.NotNull(vehicle.GetInteriorComponent<IBrakes>());
+            Scenes.Set(blackList, "blackList", new[] { typeof(IBrakes) });
 
             Assert.Throws<ArgumentNullException>(() => vehicle.GetInteriorComponent<IBrakes>());
             Assert.Throws<ArgumentNullException>(() => vehicle.GetInteriorComponent<ThrottleComponent>());

@@ -68,7 +68,7 @@ namespace Dalvovo.Services.Vehicle
         {
             for (int i = 0; i < inputModules.Length; i++)
             {
-                inputModules[i].Update();
+                inputModules[i].OnUpdate();
             }
         }
 
@@ -76,7 +76,7 @@ namespace Dalvovo.Services.Vehicle
         {
             for (int i = 0; i < inputModules.Length; i++)
             {
-                inputModules[i].FixedUpdate();
+                inputModules[i].OnFixedUpdate();
             }
         }
 

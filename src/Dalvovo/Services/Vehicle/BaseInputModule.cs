@@ -55,8 +55,8 @@ namespace Dalvovo.Services.Vehicle
         }
 
         public virtual void Init() { }
-        public virtual void FixedUpdate() { }
-        public virtual void Update() { }
+        public virtual void OnFixedUpdate() { }
+        public virtual void OnUpdate() { }
 
         /// <summary>
         /// Once it has become true, it stays true.

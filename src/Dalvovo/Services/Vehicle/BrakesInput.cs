@@ -25,7 +25,7 @@ namespace Dalvovo.Services.Vehicle
             base.Init();
         }
         
-        public override void FixedUpdate()
+        public override void OnFixedUpdate()
         {
             component.SetBrakesInput(_inputService.GetAxis(brakeAxis));
             component.SetHandBrakeInput(_inputService.GetAxis(handBrakeAxis));

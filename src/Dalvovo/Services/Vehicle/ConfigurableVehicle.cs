@@ -12,7 +12,7 @@ namespace Dalvovo.Services.Vehicle
 
         private void Awake()
         {
-
+            blackList ??= new System.Type[0];
         }
 
         public bool CheckType<T>()

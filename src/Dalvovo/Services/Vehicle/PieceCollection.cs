@@ -17,8 +17,7 @@ namespace Dalvovo.Services.Vehicle
 
         private IInstantiateService _instantiateService;
         /// <summary>
-        /// This lives on a shared ScriptableObject asset and is never cleared, so a second
-        /// SpawnAndSetup on the same asset throws on the duplicate key.
+        /// This lives on a shared ScriptableObject asset, so each SpawnAndSetup clears it first.
         /// </summary>
         private Dictionary<VehicleComponent.PieceType, VehiclePiece> _piecesLoaded = new Dictionary<VehicleComponent.PieceType, VehiclePiece>();
         private Transform _transformSpawnPoint;
@@ -31,6 +30,7 @@ namespace Dalvovo.Services.Vehicle
             _instantiateService = instantiateService;
             _transformSpawnPoint = transformSpawnPoint;
             _onConfigurableVehicleLoaded = onConfigurableVehicleLoaded;
+            _piecesLoaded.Clear();
             
             // An empty Pieces list throws here, because Dequeue runs on an empty queue.
             _pieces = new Queue<VehiclePiece>(Pieces);

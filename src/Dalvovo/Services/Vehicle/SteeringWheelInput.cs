@@ -25,7 +25,7 @@ namespace Dalvovo.Services.Vehicle
             component.Init(deadZone, bias, scale);
         }
         
-        public override void FixedUpdate()
+        public override void OnFixedUpdate()
         {
             // A disabled module leaves the last steering value in place; it is not reset to zero.
             if (!enabled)

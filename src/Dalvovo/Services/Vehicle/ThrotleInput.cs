@@ -21,7 +21,7 @@ namespace Dalvovo.Services.Vehicle
             base.Init();
         }
 
-        public override void FixedUpdate()
+        public override void OnFixedUpdate()
         {
             component.SetInput(_inputService.GetAxis(throtleAxis));
         }

@@ -25,12 +25,11 @@ namespace Dalvovo.Services.Vehicle
         }
 
         /// <summary>
-        /// Input is still passed through while the throttle is blocked, so it overwrites the zero
-        /// set by Block on the next step.
+        /// While the throttle is blocked, the input is replaced by the block value.
         /// </summary>
         public void SetInput(float ratio)
         {
-            ratio = ratio;
+            ratio = IsBlocked ? _blockValue : ratio;
             SetThrotle(ratio);
         }
 

@@ -14,7 +14,7 @@ namespace Dalvovo.Services.Vehicle
         public override void InjectDependencies(IConfigurableVehicle vehicle, IInputService inputService)
         {
             base.InjectDependencies(vehicle, inputService);
-            // Null if the vehicle has no component of type T, and the FixedUpdate overrides do not
+            // Null if the vehicle has no component of type T, and the OnFixedUpdate overrides do not
             // check for it.
             component = vehicle.GetInteriorComponent<T>();
 

@@ -30,20 +30,20 @@ namespace Dalvovo.Services.Vehicle
             string vehicle = _simulationManager.SimulationInfo.Vehicle;
             vehicle = vehicle == string.Empty ? "visual" : vehicle;
            
-            UserVehicles.TryParse(_simulationManager.SimulationInfo.Vehicle == string.Empty ? "visual" : vehicle, out UserVehicles userVehicleEnum);
+            UserVehicles.TryParse(_simulationManager.SimulationInfo.Vehicle == string.Empty ? "visual" : vehicle, true, out UserVehicles userVehicleEnum);
             _vehicleFactory.Create(userVehicleEnum,HandleOnVehicle);
-            
+        }
+
+        private void HandleOnVehicle(IVehicle vehicle)
+        {
+            _vehicle = vehicle;
+
             IsServiceReady = true;
 
             OnServiceReady?.Invoke(this);
 
             vehicleReadyObservers?.ForEach(observer => observer());
             vehicleReadyObservers = null;
-        }
-
-        private void HandleOnVehicle(IVehicle vehicle)
-        {
-            _vehicle = vehicle;
         }
 
         public void FinalizeInScene()
