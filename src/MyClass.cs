@@ -25,7 +25,7 @@ public class MyClass
 
     [SerializeField]
     private int id;
-    public int Id {get; }
+    public int Id { get => id; private set => id = value; }
     // Only allow private setting
 
     [SerializeField]

@@ -67,4 +67,12 @@ public class SimpleProgressBar : MonoBehaviour
         stopwatch.Stop();
         Destroy(this.gameObject);
     }
+
+    /// <summary>
+    /// A bar destroyed before its last entry, e.g. by a scene unload, stops listening too.
+    /// </summary>
+    private void OnDestroy()
+    {
+        IProgressBarElement.onProcessFinished -= NextChunk;
+    }
 }

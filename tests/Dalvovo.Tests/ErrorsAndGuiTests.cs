@@ -51,6 +51,11 @@ namespace Dalvovo.Tests
             Engine.RunFrame();
             Assert.True(bar == null);
             Assert.Null(IProgressBarElement.onProcessFinished);
+
+            IProgressBarElement.onShowProgressBar?.Invoke(new Queue<string>(new[] { "Scenery" }));
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectsOfType<SimpleProgressBar>().Single().gameObject);
+            Engine.RunFrame();
+            Assert.Null(IProgressBarElement.onProcessFinished);
         }
 
         [Fact]
