@@ -93,6 +93,12 @@ namespace Dalvovo
                 service.OnServiceFailed                         += OnGlobalServiceFailed;
                 service.GlobalInitialization();
             }
+            else
+            {
+                var reason = "Service [" + _initializationServiceOrder[_serviceIndex] + "] is not set in the map";
+                _erroHandler.RaiseError(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
+                OnLoadFailed?.Invoke(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
+            }
         }
 
         /// <summary>

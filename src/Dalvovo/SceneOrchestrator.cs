@@ -78,9 +78,8 @@ namespace Dalvovo
 
         private void InitializeNextPlugin()
         {
-            // The value is always 1/count, for example 0.5 with two plugins, whichever step is
-            // running.
-            OnLoadProgress?.Invoke("", 1.0f / _initializationPluginOrder.Count);
+            // Progress describes the plugin about to start: with two plugins, 0.5 then 1.
+            OnLoadProgress?.Invoke("", (_pluginIndex + 1.0f) / _initializationPluginOrder.Count);
 
             // Post-increment: the lookup uses the current index and then moves it on, which is why
             // the error message reads index - 1.
@@ -126,6 +125,7 @@ namespace Dalvovo
         private void OnPluginFailed(int groupCode, int errorCode, string reason)
         {
             Debug.LogError($"{_logTag} {GetType()} {reason}");
+            OnLoadFailed?.Invoke(groupCode, errorCode, reason);
         }
         #endregion
     }

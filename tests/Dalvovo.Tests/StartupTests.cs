@@ -6,11 +6,13 @@ using Dalvovo.Orchestrator.Plugins;
 using Dalvovo.PackageWrappers;
 using Dalvovo.Services;
 using Dalvovo.Services.Errors;
+using Dalvovo.Services.Simulation;
 using Dalvovo.Services.Workflow;
 using Host;
 using NodeCanvas.StateMachines;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using VContainer;
 using Xunit;
 
 namespace Dalvovo.Tests
@@ -130,6 +132,48 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void A_listed_scene_service_that_is_not_registered_fails_the_scene_load_with_group_2()
+        {
+            var application = StartApplication();
+            ServicesInitializationList.SceneInitializationOrder.Add(typeof(ISimulationService));
+            try
+            {
+                var orchestrator = (SceneOrchestrator)Scenes.BuildSimulationScene(application).Orchestrator;
+                var failures = new List<(int, int, string)>();
+                orchestrator.OnLoadFailed += (group, code, reason) => failures.Add((group, code, reason));
+
+                Assert.True(Engine.RunUntil(() => failures.Count > 0, 10));
+                var failure = Assert.Single(failures);
+                Assert.Equal((ErrorCodes.GROUP_SCENE_ORCHESTRATOR, ErrorCodes.CODE_SCENE_ORCHESTRATOR_SERVICE_MAP_NOTFOUND), (failure.Item1, failure.Item2));
+                Assert.Contains(typeof(ISimulationService).ToString(), failure.Item3);
+                Assert.False(orchestrator.IsReady);
+            }
+            finally
+            {
+                ServicesInitializationList.SceneInitializationOrder.Remove(typeof(ISimulationService));
+            }
+        }
+
+        [Fact]
+        public void A_scene_service_that_fails_stops_the_services_plugin_and_reports_it()
+        {
+            var builder = new ContainerBuilder();
+            builder.Register<FailingCameraService>(Lifetime.Singleton).AsImplementedInterfaces();
+            builder.Register<ServicesLoaderPlugin>(Lifetime.Singleton).AsImplementedInterfaces()
+                .WithParameter("initializationServicesOrder", new List<Type> { typeof(ICameraService), typeof(IAssetsService) });
+            var plugin = builder.Build().Resolve<IServicesLoaderPlugin>();
+            var failures = new List<(int, int, string)>();
+            plugin.OnPluginFailed += (group, code, reason) => failures.Add((group, code, reason));
+            var ready = false;
+            plugin.OnPluginReady += _ => ready = true;
+
+            plugin.Initialize();
+
+            Assert.Equal((ErrorCodes.GROUP_SCENE_ORCHESTRATOR, ErrorCodes.CODE_SCENE_ORCHESTRATOR_SERVICE_NOT_INITIALIZED, "no camera"), Assert.Single(failures));
+            Assert.False(ready);
+        }
+
+        [Fact]
         public void Assets_service_is_registered_and_ready_at_once()
         {
             var application = StartApplication();
@@ -141,6 +185,19 @@ namespace Dalvovo.Tests
 
             Assert.Same(assets, readyService);
             Assert.True(assets.IsServiceReady);
+        }
+
+        /// <summary>
+        /// A scene service that fails as it starts.
+        /// </summary>
+        private sealed class FailingCameraService : ICameraService
+        {
+            public event ServiceReady OnServiceReady { add { } remove { } }
+            public event ServiceInitializationFailed OnServiceFailed;
+            public string ServiceName => nameof(FailingCameraService);
+            public bool IsServiceReady => false;
+            public void InitializeInScene() => OnServiceFailed?.Invoke(this, 9, 9, "no camera");
+            public void FinalizeInScene() { }
         }
     }
 }

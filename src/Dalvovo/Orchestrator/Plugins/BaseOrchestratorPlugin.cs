@@ -34,8 +34,12 @@ namespace Dalvovo.Orchestrator.Plugins
             OnPluginDisposed?.Invoke(this);
         }
 
+        /// <summary>
+        /// Reports the failure to OnPluginFailed listeners, in the scene orchestrator's error group.
+        /// </summary>
         protected void Failed(int errorCode, string reason)
         {
+            OnPluginFailed?.Invoke(ErrorCodes.GROUP_SCENE_ORCHESTRATOR, errorCode, reason);
         }
     }
 }

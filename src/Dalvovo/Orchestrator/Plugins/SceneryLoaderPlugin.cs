@@ -53,6 +53,7 @@ namespace Dalvovo.Orchestrator.Plugins
             if (sceneNames.Count == 0)
             {
                 Debug.LogError("No existen escenas para " + simScenery);
+                Failed(ErrorCodes.CODE_SCENE_ORCHESTRATOR_PLUGIN_NOT_INITIALIZED, "No existen escenas para " + simScenery);
             }
 
             foreach (string scene in sceneNames)
@@ -161,6 +162,7 @@ namespace Dalvovo.Orchestrator.Plugins
             {
                 _networkService.NetworkSceneManager.OnLoadComplete -= OnSceneLoadComplete;
             }
+            Disposed();
         }
 
         public event SceneryLoaded OnSceneryLoaded;

@@ -80,6 +80,7 @@ namespace Dalvovo.Orchestrator.Plugins
                 {
                     Debug.LogError($"Service [{_initializationServicesOrder[_serviceIndex]}] not found");
                 }
+                Failed(ErrorCodes.CODE_SCENE_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, $"{LogTag} Service [{_initializationServicesOrder[_serviceIndex]}] not found");
             }
         }
         private void OnServiceReady(IService service)
@@ -105,13 +106,14 @@ namespace Dalvovo.Orchestrator.Plugins
         }
 
         /// <summary>
-        /// On failure the sequence stops: no further service is started and Initialized is never
-        /// called.
+        /// On failure the sequence stops: no further service is started, Initialized is never
+        /// called and the plugin reports the failure instead.
         /// </summary>
         private void OnServiceFailed(IService service, int groupcode, int errorcode, string reason)
         {
             service.OnServiceReady -= OnServiceReady;
             service.OnServiceFailed -= OnServiceFailed;
+            Failed(ErrorCodes.CODE_SCENE_ORCHESTRATOR_SERVICE_NOT_INITIALIZED, reason);
         }
 
         private bool Finished()
