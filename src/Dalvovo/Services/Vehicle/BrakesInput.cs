@@ -12,8 +12,8 @@ namespace Dalvovo.Services.Vehicle
         /// <summary>
         /// The defaults are Rewired action ids; they are not axis indexes.
         /// </summary>
-        [ActionIdProperty(typeof(RewiredActions))] public int brakeAxis = 1;
-        [ActionIdProperty(typeof(RewiredActions))] public int handBrakeAxis = 4;
+        [ActionIdProperty(typeof(RewiredActions))] public int brakeAxis = RewiredActions.Brake;
+        [ActionIdProperty(typeof(RewiredActions))] public int handBrakeAxis = RewiredActions.HandBrake;
 
         public override void InjectDependencies(IConfigurableVehicle vehicle, IInputService inputservice)
         {

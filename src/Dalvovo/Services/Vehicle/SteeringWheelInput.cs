@@ -16,7 +16,7 @@ namespace Dalvovo.Services.Vehicle
         public float bias = .5f;
         public bool scale = true;
 
-        [ActionIdProperty(typeof(RewiredActions))] public int wheelInput = 3;
+        [ActionIdProperty(typeof(RewiredActions))] public int wheelInput = RewiredActions.SteeringWheel;
 
         public override void Init()
         {

@@ -9,7 +9,7 @@ namespace Dalvovo.Services.Vehicle
     [System.Serializable]
     public class ThrotleInput : VehicleComponentInput<IVehicleThrottle>
     {
-        [ActionIdProperty(typeof(RewiredActions))] public int throtleAxis = 2;
+        [ActionIdProperty(typeof(RewiredActions))] public int throtleAxis = RewiredActions.Throttle;
 
         public override void InjectDependencies(IConfigurableVehicle vehicle, IInputService inputservice)
         {
