@@ -70,9 +70,9 @@ public class InputEventSystem
     /// <summary>
     /// All subscriptions made through this instance go to this single Rewired player.
     /// </summary>
-    public InputEventSystem(Rewired.Player p)
+    public InputEventSystem(Rewired.Player player)
     {
-        this.player = p;
+        this.player = player;
         InitializeDictionaries();
     }
 
@@ -138,13 +138,13 @@ public class InputEventSystem
     {
         if (eventDic.ContainsKey(actionId))
         {
-            List<Action<InputEventData>> temp = eventDic[actionId];
+            List<Action<InputEventData>> callbacks = eventDic[actionId];
 
-            if (temp.Contains(callback))
+            if (callbacks.Contains(callback))
             {
-                temp.Remove(callback);
+                callbacks.Remove(callback);
 
-                if (!temp.Any())
+                if (!callbacks.Any())
                 {
                     eventDic.Remove(actionId);
 

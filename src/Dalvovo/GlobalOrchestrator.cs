@@ -19,7 +19,7 @@ namespace Dalvovo
         private readonly FSMOwner                        _globalFsm;
         private readonly IReadOnlyList<IGlobalService>   _globalServices;
         private readonly IReadOnlyList<Type>             _initializationServiceOrder;
-        private readonly IErrorHandler                   _erroHandler;
+        private readonly IErrorHandler                   _errorHandler;
 
         private readonly string _logTag = typeof(GlobalOrchestrator).ToString();
 
@@ -35,16 +35,16 @@ namespace Dalvovo
         public GlobalOrchestrator(FSMOwner globalFsm, 
                                   IReadOnlyList<IGlobalService> globalServices, 
                                   IReadOnlyList<Type> initializationServiceOrder, 
-                                  IErrorHandler errorManager)
+                                  IErrorHandler errorHandler)
         {
             _globalFsm                   = globalFsm;
             _globalServices              = globalServices;
             _initializationServiceOrder  = initializationServiceOrder;
-            _erroHandler                 = errorManager;
+            _errorHandler                = errorHandler;
         }
 
 
-        #region Scene Orchestrator
+        #region Global Orchestrator
         public void Start()
         {
             OnLoadStart?.Invoke();
@@ -65,9 +65,8 @@ namespace Dalvovo
             for (var ii = 0; ii < _globalServices.Count; ii++)
             {
                 var interfaces = _globalServices[ii].GetType().GetInterfaces();
-                var found = false;
                 
-                for(var jj = 0; jj < interfaces.Length && !found; jj++)
+                for(var jj = 0; jj < interfaces.Length; jj++)
                 {
                     if(_initializationServiceOrder.Contains(interfaces[jj]) && !_servicesMap.ContainsKey(interfaces[jj]))
                     {
@@ -96,7 +95,7 @@ namespace Dalvovo
             else
             {
                 var reason = "Service [" + _initializationServiceOrder[_serviceIndex] + "] is not set in the map";
-                _erroHandler.RaiseError(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
+                _errorHandler.RaiseError(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
                 OnLoadFailed?.Invoke(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
             }
         }
@@ -126,19 +125,19 @@ namespace Dalvovo
                 return;
             }
 
-            if (_servicesMap.TryGetValue(_initializationServiceOrder[_serviceIndex], out var gloabalService))
+            if (_servicesMap.TryGetValue(_initializationServiceOrder[_serviceIndex], out var globalService))
             {                
                 // Progress describes the step about to start. With five services, after the second
                 // is ready the index is 2 and progress is 3/5 = 0.6.
                 OnLoadProgress?.Invoke(service.ServiceName, (_serviceIndex+1.0f) / _initializationServiceOrder.Count);     
-                gloabalService.OnServiceReady           += OnGlobalServiceReady;
-                gloabalService.OnServiceFailed          += OnGlobalServiceFailed;                
-                gloabalService.GlobalInitialization();                                                  
+                globalService.OnServiceReady            += OnGlobalServiceReady;
+                globalService.OnServiceFailed           += OnGlobalServiceFailed;                
+                globalService.GlobalInitialization();                                                  
             }
             else
             {
                 var reason = "Service [" + _initializationServiceOrder[_serviceIndex] + "] is not set in the map";
-                _erroHandler.RaiseError(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
+                _errorHandler.RaiseError(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
                 OnLoadFailed?.Invoke(ErrorCodes.GROUP_GLOBAL_ORCHESTRATOR, ErrorCodes.CODE_GLOBAL_ORCHESTRATOR_SERVICE_MAP_NOTFOUND, reason);
             }
         }
@@ -148,7 +147,7 @@ namespace Dalvovo
         /// </summary>
         private void OnGlobalServiceFailed(IService service, int groupError, int errorCode, string reason)
         {
-            _erroHandler.RaiseError(groupError, errorCode, reason);
+            _errorHandler.RaiseError(groupError, errorCode, reason);
             OnLoadFailed?.Invoke(groupError, errorCode, reason);
         }
 
@@ -165,7 +164,7 @@ namespace Dalvovo
         }
         #endregion
 
-        #region Scene Orchestrator Methods
+        #region Global Orchestrator Methods
         public bool IsReady { get; private set; }  
         #endregion
 

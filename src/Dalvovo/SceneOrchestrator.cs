@@ -32,11 +32,11 @@ namespace Dalvovo
         [Inject]
         private void Resolve(IReadOnlyList<IOrchestratorPlugin> plugins, 
                              IReadOnlyList<Type>                initializationPluginOrder, 
-                             IErrorHandler                      errorManager)
+                             IErrorHandler                      errorHandler)
         {
             _plugins                    = plugins;
             _initializationPluginOrder  = initializationPluginOrder;
-            _errorHandler               = errorManager;            
+            _errorHandler               = errorHandler;            
         }
         
         #region Scene Orchestrator

@@ -10,8 +10,8 @@ using Xunit;
 namespace Dalvovo.Tests
 {
     /// <summary>
-    /// Jobs 7 (errors) and 8 (GUI): errors raised through the application scope, pop-ups and progress
-    /// bars shown by the GUI service the start builds, and the rules they rest on.
+    /// Errors raised through the application scope, pop-ups and progress bars shown by the GUI
+    /// service the start builds, and the rules they rest on.
     /// </summary>
     public class ErrorsAndGuiTests : EngineTest
     {

@@ -10,8 +10,8 @@ using Xunit;
 namespace Dalvovo.Tests
 {
     /// <summary>
-    /// Job 6: the input service as the application scope builds it, and the rules of InputEventSystem
-    /// behind its subscriptions.
+    /// The input service as the application scope builds it, and the rules of InputEventSystem behind
+    /// its subscriptions.
     /// </summary>
     public class InputTests : EngineTest
     {

@@ -17,8 +17,8 @@ using Object = UnityEngine.Object;
 namespace Dalvovo.Tests
 {
     /// <summary>
-    /// Jobs 12 to 15: the host as the shipped SessionInfo.xml starts it (port 7777, discovery at 47777,
-    /// connection id 2 listed) and clients in the same process, all on 127.0.0.1.
+    /// The host as the shipped SessionInfo.xml starts it (port 7777, discovery at 47777, connection
+    /// id 2 listed) and clients in the same process, all on 127.0.0.1.
     /// </summary>
     public sealed class NetworkTests : EngineTest
     {

@@ -23,7 +23,7 @@ namespace Dalvovo.Services
         /// Defaults to layer bit 1, the Default layer only.
         /// </summary>
         [SerializeField]
-        private LayerMask layers = (int)1;
+        private LayerMask layers = 1;
         [SerializeField]
         [Range(1, 10)]
         [Tooltip("Recursive iterations for searching a valid position")]
@@ -60,8 +60,8 @@ namespace Dalvovo.Services
             // Keeps only the yaw, then tilts it to the ground normal so the vehicle sits flush on
             // slopes.
             Quaternion rotation = Quaternion.Euler(new Vector3(0, transform.eulerAngles.y, 0));
-            Quaternion rotation2 = Quaternion.FromToRotation(Vector3.up, raycastHit.normal);
-            transform.rotation = rotation2 * rotation;
+            Quaternion slopeRotation = Quaternion.FromToRotation(Vector3.up, raycastHit.normal);
+            transform.rotation = slopeRotation * rotation;
 
             return HasIntersected;
         }

@@ -69,13 +69,13 @@ namespace Dalvovo.Services
         {
             // Uses the default right-hand circulation prefab.
             var spawnPointsContainerGo = Instantiate(spawnPointSetting.GetSpawnPointPrefab());
-            var spawnPointsDescriptors = spawnPointsContainerGo.GetComponentsInChildren<SpawnZoneDescriptor>();
+            var spawnZoneDescriptors = spawnPointsContainerGo.GetComponentsInChildren<SpawnZoneDescriptor>();
 
-            foreach (SpawnZoneDescriptor spawnPointZoneDescriptor in spawnPointsDescriptors)
+            foreach (SpawnZoneDescriptor spawnZoneDescriptor in spawnZoneDescriptors)
             {
-                spawnPointZoneDescriptor.Initialize();
+                spawnZoneDescriptor.Initialize();
                 // Add throws when two zones share the same spawnPointIndex.
-                spawnZones.Add(spawnPointZoneDescriptor.spawnPointIndex, spawnPointZoneDescriptor);
+                spawnZones.Add(spawnZoneDescriptor.spawnPointIndex, spawnZoneDescriptor);
             }
         }
 

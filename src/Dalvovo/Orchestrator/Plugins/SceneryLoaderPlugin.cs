@@ -17,7 +17,7 @@ namespace Dalvovo.Orchestrator.Plugins
         /// reports completion.
         /// </summary>
         private Queue<string> sceneriesToLoad;
-        private const string LightingSufix = "_lighting";
+        private const string LightingSuffix = "_lighting";
 
         public string ServiceName => GetType().ToString();
         public override void Initialize()
@@ -60,15 +60,15 @@ namespace Dalvovo.Orchestrator.Plugins
             {
                 // The suffix check is case-insensitive and matches anywhere in the path, not only
                 // at the end.
-                if (!scene.ToLowerInvariant().Contains(LightingSufix))
+                if (!scene.ToLowerInvariant().Contains(LightingSuffix))
                 {
                     sceneriesToLoad.Enqueue(scene);
                 }
             }
 
-            if (sceneNames.Any(scn => scn.ToLowerInvariant().Contains(LightingSufix)))
+            if (sceneNames.Any(scn => scn.ToLowerInvariant().Contains(LightingSuffix)))
             {
-                sceneriesToLoad.Enqueue(sceneNames.First(scn => scn.ToLowerInvariant().Contains(LightingSufix)));
+                sceneriesToLoad.Enqueue(sceneNames.First(scn => scn.ToLowerInvariant().Contains(LightingSuffix)));
             }
         }
 

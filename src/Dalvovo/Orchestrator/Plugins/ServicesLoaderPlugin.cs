@@ -41,14 +41,14 @@ namespace Dalvovo.Orchestrator.Plugins
         {
             foreach (var sceneService in _sceneServices)
             {
-                foreach (var interFace in sceneService.GetType().GetInterfaces())
+                foreach (var serviceInterface in sceneService.GetType().GetInterfaces())
                 {
-                    if (_initializationServicesOrder.Contains(interFace))
+                    if (_initializationServicesOrder.Contains(serviceInterface))
                     {
-                        if (!servicesMap.ContainsKey(interFace))
+                        if (!servicesMap.ContainsKey(serviceInterface))
                         {
-                            Debug.Log($"{LogTag} Map [{interFace}] -> [{sceneService}]");
-                            servicesMap.Add(interFace, sceneService);
+                            Debug.Log($"{LogTag} Map [{serviceInterface}] -> [{sceneService}]");
+                            servicesMap.Add(serviceInterface, sceneService);
                         }
                     }
                 }

@@ -25,9 +25,9 @@ namespace Dalvovo.Services.Errors
       // Throws if the file is absent, so construction fails with it.
       var fs = new FileStream(path, FileMode.Open);
       var serializer = new XmlSerializer(typeof(ErrorDescriptor[]), new XmlRootAttribute { ElementName = ERROR_ROOT_NODE_NAME });
-      var error_data = (ErrorDescriptor[])serializer.Deserialize(fs);
+      var errorData = (ErrorDescriptor[])serializer.Deserialize(fs);
       // Duplicate group and error pairs make ToDictionary throw.
-      var output = error_data.ToDictionary<ErrorDescriptor, string, ErrorDescriptor>((item) => { return item.GroupCode.ToString() + "_" + item.ErrorCode; }, (item) => { return item; });
+      var output = errorData.ToDictionary((item) => { return item.GroupCode.ToString() + "_" + item.ErrorCode; }, (item) => { return item; });
       fs.Close();
       return output;
     }

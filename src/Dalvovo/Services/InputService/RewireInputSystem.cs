@@ -69,7 +69,7 @@ namespace Dalvovo.Services.InputService
 
         private List<InputAction> GetActionsByType(InputActionType actionType)
         {
-            return ReInput.mapping.Actions.Where(inputAccion => inputAccion.type == actionType).ToList();
+            return ReInput.mapping.Actions.Where(inputAction => inputAction.type == actionType).ToList();
         }
 
         private void CheckActionNameInSystemInt(int actionId)
@@ -83,12 +83,12 @@ namespace Dalvovo.Services.InputService
 
         private bool IsAxis(int actionId)
         {
-            return ((IInputService)this).GetActionAxis().Contains(actionId);
+            return GetActionAxis().Contains(actionId);
         }
 
         private bool IsButton(int actionId)
         {
-            return ((IInputService)this).GetActionButtons().Contains(actionId);
+            return GetActionButtons().Contains(actionId);
         }
 
         public string[] GetEventsInfo()
@@ -136,9 +136,9 @@ namespace Dalvovo.Services.InputService
             return player.GetButtonTimedPress(actionId, pressedTime);
         }
 
-        public float GetAxis(int actionAxisName)
+        public float GetAxis(int actionAxis)
         {
-            return player.GetAxis(actionAxisName);
+            return player.GetAxis(actionAxis);
         }
 
         public void SubscribeAxis(Action<InputEventData> callback, int actionId)

@@ -21,7 +21,7 @@ namespace Dalvovo.Services.Network
 
         public override void OnNetworkSpawn()
         {
-            gameObject.name = $"PersistentPlayer{OwnerClientId.ToString()}";
+            gameObject.name = $"PersistentPlayer{OwnerClientId}";
             m_PersistentPlayerRuntimeCollection.Add(this);
         }
 

@@ -41,18 +41,18 @@ namespace Dalvovo.Services.Network
                 response.CreatePlayerObject = false;
                 return;
             }
-            int ID = BitConverter.ToInt32(request.Payload, 0);
+            int connectionId = BitConverter.ToInt32(request.Payload, 0);
             foreach (var item in _networkConnections)
             {
-                if (item.NetworkConnectionId == ID)
+                if (item.NetworkConnectionId == connectionId)
                 {
-                    connectionRuntimeCollection.TryAdd(request.ClientNetworkId, ID);
+                    connectionRuntimeCollection.TryAdd(request.ClientNetworkId, connectionId);
                     response.Approved = true;
                     response.CreatePlayerObject = true;
                     return;
                 }
             }
-            Debug.LogError($"Client provided network connection id of {ID} is not in sessionInfo.xml!");
+            Debug.LogError($"Client provided network connection id of {connectionId} is not in sessionInfo.xml!");
         }
     }
 }

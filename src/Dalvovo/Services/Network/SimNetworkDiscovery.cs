@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Net;
 using Dalvovo.Services.Workflow;
 using Unity.Netcode;
+using Unity.Netcode.Transports.UTP;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -80,7 +81,7 @@ namespace Dalvovo.Services.Network
 
         public void SetConnectionDataAndStartClient(KeyValuePair<IPAddress, DiscoveryResponseData> discoveredServer)
         {
-            var transport = (Unity.Netcode.Transports.UTP.UnityTransport)_networkManager.NetworkConfig.NetworkTransport;
+            var transport = (UnityTransport)_networkManager.NetworkConfig.NetworkTransport;
             transport.SetConnectionData(discoveredServer.Key.ToString(), discoveredServer.Value.Port);
             _networkManager.StartClient();
         }
@@ -89,8 +90,8 @@ namespace Dalvovo.Services.Network
         {
             response = new DiscoveryResponseData()
             {
-                ServerName = Dns.GetHostName().ToString(),
-                Port = ((Unity.Netcode.Transports.UTP.UnityTransport)_networkManager.NetworkConfig.NetworkTransport).ConnectionData.Port,
+                ServerName = Dns.GetHostName(),
+                Port = ((UnityTransport)_networkManager.NetworkConfig.NetworkTransport).ConnectionData.Port,
                 WorkflowState = (ushort)_workflowService.CurrentState
             };
             return true;

@@ -22,7 +22,7 @@ namespace Dalvovo.Services.Vehicle
         /// references that the container does not build itself.
         /// </summary>
         [Inject]
-        public virtual void Resolve(VContainer.IObjectResolver container, IInputService inputService)
+        public virtual void Resolve(IObjectResolver container, IInputService inputService)
         {
             _inputService = inputService; 
             

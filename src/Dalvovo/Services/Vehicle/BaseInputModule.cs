@@ -77,11 +77,11 @@ namespace Dalvovo.Services.Vehicle
         /// </summary>
         protected void SetListValue(System.Collections.Generic.List<InputToValue> inputList, int id)
         {
-            foreach (var inputToText in inputList)
+            foreach (var inputToValue in inputList)
             {
-                if (IsButtonDown(inputToText.actionId))
+                if (IsButtonDown(inputToValue.actionId))
                 {
-                    SetValue(id, inputToText.value);
+                    SetValue(id, inputToValue.value);
                     break;
                 }
             }
@@ -89,11 +89,11 @@ namespace Dalvovo.Services.Vehicle
 
         protected void SetListValue(System.Collections.Generic.List<InputToValue> inputList, Action<int> doWithValue)
         {
-            foreach (var inputToText in inputList)
+            foreach (var inputToValue in inputList)
             {
-                if (IsButtonDown(inputToText.actionId))
+                if (IsButtonDown(inputToValue.actionId))
                 {
-                    doWithValue(inputToText.value);
+                    doWithValue(inputToValue.value);
                     break;
                 }
             }

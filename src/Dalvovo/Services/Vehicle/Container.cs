@@ -15,7 +15,7 @@ namespace Dalvovo.Services.Vehicle
 
         public Container(Component parent)
         {
-            list = parent.GetComponentsInChildren<IVehicleComponent>().Select(t => t).ToList();
+            list = parent.GetComponentsInChildren<IVehicleComponent>().ToList();
             Count = list.Count;
         }
         public void ForEach(Action<IVehicleComponent> action) => list.ForEach(action);

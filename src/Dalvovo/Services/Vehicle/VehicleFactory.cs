@@ -13,7 +13,7 @@ namespace Dalvovo.Services.Vehicle
     /// </summary>
     public class VehicleFactory
     {
-        private readonly SimulationManager _simulationInfo;
+        private readonly SimulationManager _simulationManager;
         private readonly ISceneVehicleDatabaseService _sceneVehicleDatabaseService;
         private readonly IInstantiateService _instantiateService;
         private readonly ISpawnPointService _spawnPointService;
@@ -23,9 +23,9 @@ namespace Dalvovo.Services.Vehicle
         private Vehicle _vehicle;
         private Queue<VehicleComponent> _userVehicleComponents;
 
-        public VehicleFactory(SimulationManager simulationInfo, ISceneVehicleDatabaseService sceneVehicleDatabaseService, IInstantiateService instantiateService, ISpawnPointService spawnPointService)
+        public VehicleFactory(SimulationManager simulationManager, ISceneVehicleDatabaseService sceneVehicleDatabaseService, IInstantiateService instantiateService, ISpawnPointService spawnPointService)
         {
-            _simulationInfo = simulationInfo;
+            _simulationManager = simulationManager;
             _sceneVehicleDatabaseService = sceneVehicleDatabaseService;
             _instantiateService = instantiateService;
             _spawnPointService = spawnPointService;
@@ -34,7 +34,7 @@ namespace Dalvovo.Services.Vehicle
         public void Create(UserVehicles userVehicleId, Action<IVehicle> onAllPiecesLoaded)
         {
             // The vehicle class is always A here, whatever the user vehicle is.
-            var spawnPoint = _spawnPointService.GetSceneSpawnPoint(_simulationInfo.SimulationInfo.SpawnPoint, VehicleClass.A);
+            var spawnPoint = _spawnPointService.GetSceneSpawnPoint(_simulationManager.SimulationInfo.SpawnPoint, VehicleClass.A);
             _transformSpawnPoint = spawnPoint.transform;
 
             _onAllPiecesLoaded = onAllPiecesLoaded;

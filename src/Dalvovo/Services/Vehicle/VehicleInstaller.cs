@@ -9,8 +9,8 @@ namespace Dalvovo.Services.Vehicle
     {
         public override void Install(IContainerBuilder builder)
         {
-            builder.Register<Dalvovo.Services.Vehicle.VehicleFactory>(Lifetime.Singleton).AsSelf();
-            builder.Register<Dalvovo.Services.Vehicle.VehicleService>(Lifetime.Singleton).AsImplementedInterfaces();
+            builder.Register<VehicleFactory>(Lifetime.Singleton).AsSelf();
+            builder.Register<VehicleService>(Lifetime.Singleton).AsImplementedInterfaces();
         }
     }
 }

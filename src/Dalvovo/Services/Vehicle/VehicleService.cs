@@ -19,9 +19,9 @@ namespace Dalvovo.Services.Vehicle
         public event ServiceInitializationFailed OnServiceFailed;
 
         [Inject]
-        public VehicleService(SimulationManager simulationInfo, VehicleFactory vehicleFactory)
+        public VehicleService(SimulationManager simulationManager, VehicleFactory vehicleFactory)
         {
-            _simulationManager = simulationInfo;
+            _simulationManager = simulationManager;
             _vehicleFactory = vehicleFactory;
         }
 
@@ -30,7 +30,7 @@ namespace Dalvovo.Services.Vehicle
             string vehicle = _simulationManager.SimulationInfo.Vehicle;
             vehicle = vehicle == string.Empty ? "visual" : vehicle;
            
-            UserVehicles.TryParse(_simulationManager.SimulationInfo.Vehicle == string.Empty ? "visual" : vehicle, true, out UserVehicles userVehicleEnum);
+            Enum.TryParse(vehicle, true, out UserVehicles userVehicleEnum);
             _vehicleFactory.Create(userVehicleEnum,HandleOnVehicle);
         }
 
